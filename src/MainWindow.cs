@@ -33,7 +33,7 @@ namespace Cheetah_VPN_Windows
         /// The same path is the key passed to Tunnel.Service Add, Remove and GetAdapter. Every call
         /// must use this exact value to address one tunnel.
         /// </summary>
-        private static readonly string configFile = Path.Combine(userDirectory, "wireguard.conf");
+        internal static readonly string configFile = Path.Combine(userDirectory, "wireguard.conf");
         private static readonly string logFile = Path.Combine(userDirectory, "log.bin");
         private Ringlogger log;
         private Thread logPrintingThread;

@@ -48,6 +48,8 @@ namespace Cheetah_VPN_Windows
 
                         // 確保 MainWindow 正確顯示
                         Program.isloginSuccess = true;
+                        // Ends ShowDialog as closing does, so that the windows it disabled are enabled again.
+                        this.DialogResult = DialogResult.OK;
                         this.Visible = false;
                         Program.mainwindow.Visible = true;
                     }

@@ -15,7 +15,7 @@ namespace Cheetah_VPN_Windows.API
         static Dictionary<string, string> headerDict = Program.headerDict;
         public static string getKey(string serverNode)
         {
-            string _token = token;
+            string _token = Program.token;
             string _imei = Program.imei;
             string _node = serverNode;
             int _timestamp = DateTimeClass.BeijingTimeStampNow();
