@@ -21,7 +21,7 @@ namespace Cheetah_VPN_Windows
             label_status = new Label { Dock = DockStyle.Bottom, Height = 22 };
             Controls.Add(listBox_devices);
             Controls.Add(label_status);
-            ClientSize = new Size(360, 200);
+            ClientSize = new Size(440, 200);
             Text = "Signed-in devices";
             StartPosition = FormStartPosition.CenterScreen;
             Load += frmLoginDeviceList_Load;
