@@ -108,17 +108,28 @@ namespace Cheetah_VPN_Windows.Tests
         {
             File.Delete(server.UploadedLogFile);
             Program.sendLog = true;
+            Program.frmlogin = null;
             MainWindow main = Program.mainwindow = new MainWindow();
-            frmLogin login = Program.frmlogin = new frmLogin();
-            login.Show();
+            // MainWindow_Load shows the sign-in dialog; this signs in from within it.
+            System.Windows.Forms.Timer signIn = new System.Windows.Forms.Timer { Interval = 100 };
+            signIn.Tick += (sender, e) =>
+            {
+                if (Program.frmlogin == null || !Program.frmlogin.Visible)
+                    return;
+                signIn.Stop();
+                Get<TextBox>(Program.frmlogin, "txtbUserName").Text = "demo";
+                Get<TextBox>(Program.frmlogin, "txtbPassword").Text = "demo1234";
+                Get<SkinButton>(Program.frmlogin, "btnSignIn").PerformClick();
+            };
+            signIn.Start();
+            main.Show();
 
-            Assert.StartsWith("0", SignInThrough(login, "demo", "demo1234"));
             Until(() => main.Visible && File.Exists(server.UploadedLogFile));
-            Assert.False(login.Visible);
+            Assert.True(main.Enabled);
+            Assert.False(Program.frmlogin.Visible);
             Assert.Equal(new[] { "Japan", "United States" }, Get<ComboBox>(main, "combCountryList").Items.Cast<string>());
             Assert.Contains("demo: login 1014", File.ReadAllText(server.UploadedLogFile));
             Close(main);
-            login.Dispose();
         }
 
         [Fact]
