@@ -93,6 +93,32 @@ namespace Cheetah_VPN_Windows.Tests
             main.Dispose();
         }
 
+        /// <summary>
+        /// Signs in as demo from within the sign-in dialog when it shows, and closes it when it
+        /// shows again, so that a test fails instead of waiting on it.
+        /// </summary>
+        private static System.Windows.Forms.Timer SignInWhenTheDialogShows()
+        {
+            bool signedIn = false;
+            System.Windows.Forms.Timer signIn = new System.Windows.Forms.Timer { Interval = 100 };
+            signIn.Tick += (sender, e) =>
+            {
+                if (Program.frmlogin == null || !Program.frmlogin.Visible || !Get<SkinButton>(Program.frmlogin, "btnSignIn").Enabled)
+                    return;
+                if (signedIn)
+                {
+                    Program.frmlogin.Close();
+                    return;
+                }
+                signedIn = true;
+                Get<TextBox>(Program.frmlogin, "txtbUserName").Text = "demo";
+                Get<TextBox>(Program.frmlogin, "txtbPassword").Text = "demo1234";
+                Get<SkinButton>(Program.frmlogin, "btnSignIn").PerformClick();
+            };
+            signIn.Start();
+            return signIn;
+        }
+
         private static string SignInThrough(frmLogin login, string username, string password)
         {
             ToolStripStatusLabel status = Get<ToolStripStatusLabel>(login, "toolStripStatusLabel1");
@@ -110,18 +136,8 @@ namespace Cheetah_VPN_Windows.Tests
             Program.sendLog = true;
             Program.frmlogin = null;
             MainWindow main = Program.mainwindow = new MainWindow();
-            // MainWindow_Load shows the sign-in dialog; this signs in from within it.
-            System.Windows.Forms.Timer signIn = new System.Windows.Forms.Timer { Interval = 100 };
-            signIn.Tick += (sender, e) =>
-            {
-                if (Program.frmlogin == null || !Program.frmlogin.Visible)
-                    return;
-                signIn.Stop();
-                Get<TextBox>(Program.frmlogin, "txtbUserName").Text = "demo";
-                Get<TextBox>(Program.frmlogin, "txtbPassword").Text = "demo1234";
-                Get<SkinButton>(Program.frmlogin, "btnSignIn").PerformClick();
-            };
-            signIn.Start();
+            // MainWindow_Load shows the sign-in dialog.
+            System.Windows.Forms.Timer signIn = SignInWhenTheDialogShows();
             main.Show();
 
             Until(() => main.Visible && File.Exists(server.UploadedLogFile));
@@ -129,6 +145,7 @@ namespace Cheetah_VPN_Windows.Tests
             Assert.False(Program.frmlogin.Visible);
             Assert.Equal(new[] { "Japan", "United States" }, Get<ComboBox>(main, "combCountryList").Items.Cast<string>());
             Assert.Contains("demo: login 1014", File.ReadAllText(server.UploadedLogFile));
+            signIn.Dispose();
             Close(main);
         }
 
@@ -206,20 +223,24 @@ namespace Cheetah_VPN_Windows.Tests
         }
 
         [Fact]
-        public void AKeyRequestSendsTheNewestTokenAndGets2020OnceItIsGone()
+        public void AKeyRequestWithAGoneTokenSignsInAgainAndTheNextRequestSendsTheNewToken()
         {
-            string status = null;
-            RequestGenerateWgKey request = new RequestGenerateWgKey("Tokyo", "jp-tokyo", "127.0.0.1", "8.8.8.8", 25) { UpdateUIDelegate = s => status = s };
-            SignIn();
-            request.Fetch_save_key(null);
-            Assert.StartsWith("code:0;", status);
-            // Signing in again from this device replaces the token.
-            SignIn();
-            request.Fetch_save_key(null);
-            Assert.StartsWith("code:0;", status);
+            MainWindow main = ShowMainWindow();
+            Program.frmlogin = new frmLogin();
+            Get<ComboBox>(main, "combCountryList").SelectedIndex = 0;
+            SkinListBox servers = Get<SkinListBox>(main, "listBox_ServerList");
+            ToolStripStatusLabel status = Get<ToolStripStatusLabel>(main, "toolStripStatusLabel1");
+
             Program.token = "gone";
-            request.Fetch_save_key(null);
-            Assert.StartsWith("code:2020;", status);
+            System.Windows.Forms.Timer signIn = SignInWhenTheDialogShows();
+            servers.SelectedIndex = 0;
+            Until(() => status.Text.StartsWith("2020") && main.Visible && main.Enabled);
+            Assert.NotEqual("gone", Program.token);
+            servers.SelectedIndex = 1;
+            Until(() => status.Text.StartsWith("code:"));
+            Assert.StartsWith("code:0;", status.Text);
+            signIn.Dispose();
+            Close(main);
         }
 
         [Fact]
