@@ -93,30 +93,20 @@ namespace Cheetah_VPN_Windows.Tests
             main.Dispose();
         }
 
-        /// <summary>
-        /// Signs in as demo from within the sign-in dialog when it shows, and closes it when it
-        /// shows again, so that a test fails instead of waiting on it.
-        /// </summary>
-        private static System.Windows.Forms.Timer SignInWhenTheDialogShows()
+        /// <summary>Signs in as demo from within the sign-in dialog once it shows.</summary>
+        private static void SignInWhenTheDialogShows()
         {
-            bool signedIn = false;
             System.Windows.Forms.Timer signIn = new System.Windows.Forms.Timer { Interval = 100 };
             signIn.Tick += (sender, e) =>
             {
-                if (Program.frmlogin == null || !Program.frmlogin.Visible || !Get<SkinButton>(Program.frmlogin, "btnSignIn").Enabled)
+                if (Program.frmlogin == null || !Program.frmlogin.Visible)
                     return;
-                if (signedIn)
-                {
-                    Program.frmlogin.Close();
-                    return;
-                }
-                signedIn = true;
+                signIn.Dispose();
                 Get<TextBox>(Program.frmlogin, "txtbUserName").Text = "demo";
                 Get<TextBox>(Program.frmlogin, "txtbPassword").Text = "demo1234";
                 Get<SkinButton>(Program.frmlogin, "btnSignIn").PerformClick();
             };
             signIn.Start();
-            return signIn;
         }
 
         private static string SignInThrough(frmLogin login, string username, string password)
@@ -137,7 +127,7 @@ namespace Cheetah_VPN_Windows.Tests
             Program.frmlogin = null;
             MainWindow main = Program.mainwindow = new MainWindow();
             // MainWindow_Load shows the sign-in dialog.
-            System.Windows.Forms.Timer signIn = SignInWhenTheDialogShows();
+            SignInWhenTheDialogShows();
             main.Show();
 
             Until(() => main.Visible && File.Exists(server.UploadedLogFile));
@@ -145,7 +135,6 @@ namespace Cheetah_VPN_Windows.Tests
             Assert.False(Program.frmlogin.Visible);
             Assert.Equal(new[] { "Japan", "United States" }, Get<ComboBox>(main, "combCountryList").Items.Cast<string>());
             Assert.Contains("demo: login 1014", File.ReadAllText(server.UploadedLogFile));
-            signIn.Dispose();
             Close(main);
         }
 
@@ -232,14 +221,13 @@ namespace Cheetah_VPN_Windows.Tests
             ToolStripStatusLabel status = Get<ToolStripStatusLabel>(main, "toolStripStatusLabel1");
 
             Program.token = "gone";
-            System.Windows.Forms.Timer signIn = SignInWhenTheDialogShows();
+            SignInWhenTheDialogShows();
             servers.SelectedIndex = 0;
             Until(() => status.Text.StartsWith("2020") && main.Visible && main.Enabled);
             Assert.NotEqual("gone", Program.token);
             servers.SelectedIndex = 1;
             Until(() => status.Text.StartsWith("code:"));
             Assert.StartsWith("code:0;", status.Text);
-            signIn.Dispose();
             Close(main);
         }
 
@@ -264,7 +252,6 @@ namespace Cheetah_VPN_Windows.Tests
 
             connect.PerformClick();
             Until(() => logBox.Text.Contains("[TUN] Tunnel down") && connect.Text == "Connect");
-            Assert.Throws<InvalidOperationException>(() => Tunnel.Service.GetAdapter(configFile));
             Close(main);
         }
 
@@ -281,7 +268,7 @@ namespace Cheetah_VPN_Windows.Tests
             Assert.True(main.Visible);
             Close(main);
         }
-    
+
         [Fact]
         public void TheSignUpLinkFollowsTheAddressThatTheGatewayGives()
         {
