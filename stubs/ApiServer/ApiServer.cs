@@ -132,11 +132,9 @@ namespace ApiServer
             }
             string body = new StreamReader(request.InputStream).ReadToEnd();
             JObject req = JObject.Parse(Encrypt.Decrypt(body, Key, "IV_PREFIX_000000"));
-            JObject result;
-            lock (devices)
-                result = Math.Abs(DateTimeOffset.UtcNow.ToUnixTimeSeconds() + ClockOffset - (long)req["timestamp"]) > 300
-                    ? Result(1011, "the timestamp is too far from the server time", null)
-                    : route == "login" ? Login(req) : route == "loginlist" ? LoginList(req) : WgKey(req);
+            JObject result = Math.Abs(DateTimeOffset.UtcNow.ToUnixTimeSeconds() + ClockOffset - (long)req["timestamp"]) > 300
+                ? Result(1011, "the timestamp is too far from the server time", null)
+                : route == "login" ? Login(req) : route == "loginlist" ? LoginList(req) : WgKey(req);
             string suffix = random.Next(1000000).ToString("D6");
             return JsonConvert.SerializeObject(new { data = Encrypt.EncryptString(result.ToString(Formatting.None), Key, "IV_PREFIX_" + suffix), suffix });
         }
