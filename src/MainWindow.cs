@@ -294,11 +294,11 @@ namespace Cheetah_VPN_Windows
                 try
                 {
                     string log_entry = "login 1014: back from loginform, now on mainform, do controls initilization";
-                    // The entry is turned into UTF-8 bytes and then Base64 before it goes into the
+                    // The entry is turned into UTF-8 bytes, then Base64, and is escaped as it goes into the
                     // query string. Any upload failure is swallowed so it never stops the form
                     // from loading.
                     log_entry = Convert.ToBase64String(Encoding.UTF8.GetBytes(log_entry));
-                    string url = Program.log_server + "upload_log/?username=" + Program.username + "&log_entry=" + log_entry;
+                    string url = Program.log_server + "upload_log/?username=" + Uri.EscapeDataString(Program.username) + "&log_entry=" + Uri.EscapeDataString(log_entry);
                     string response = Cheetah_VPN_Windows.Util.Http.HttpGet(url, Program.headerDict, 8);
                     Debug.Print("upload lof res:" + response);
                 }
@@ -591,7 +591,7 @@ namespace Cheetah_VPN_Windows
             if (status.Contains(";"))
             {
                 code = status.Split(';')[0].Split(':')[1];
-                msg = status.Split(';')[1].Split(':')[1];
+                msg = status.Split(';')[1].Split(new[] { ':' }, 2)[1];
             }
             if (this.InvokeRequired)
             {
@@ -654,6 +654,7 @@ namespace Cheetah_VPN_Windows
                 txt = txtLeft + "".PadLeft(iCycle, ch) + txtRight;
                 Graphics g = this.CreateGraphics();
                 SizeF size = g.MeasureString(txt, ft);
+                g.Dispose();
                 if (width - size.Width < 0)//当确定好,显示的文字 txt填充的总长度
                 {
                     break;
@@ -662,7 +663,6 @@ namespace Cheetah_VPN_Windows
                 {
                     break;
                 }
-                g.Dispose();
                 iCycle++;
             }
             return txt;
@@ -706,7 +706,7 @@ namespace Cheetah_VPN_Windows
             if (status.Contains(";"))
             {
                 code = status.Split(';')[0].Split(':')[1];
-                msg = status.Split(';')[1].Split(':')[1];
+                msg = status.Split(';')[1].Split(new[] { ':' }, 2)[1];
             }
             if (this.InvokeRequired)
             {
@@ -880,7 +880,16 @@ namespace Cheetah_VPN_Windows
         {
             if (connected)
             {
-                await System.Threading.Tasks.Task.Run(() => Tunnel.Service.Remove(configFile, true));
+                try
+                {
+                    await System.Threading.Tasks.Task.Run(() => Tunnel.Service.Remove(configFile, true));
+                }
+                catch (Exception ex)
+                {
+                    // Remove failed, so the window stays connected and the next click tries again.
+                    log.Write(ex.Message);
+                    return;
+                }
                 updateTransferTitle(0, 0);
                 connectButton.Text = Program.resManger.GetString("text_ConnectButton");
                 connectButton.Enabled = true;

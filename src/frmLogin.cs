@@ -2,6 +2,8 @@ using System;
 using System.Net.Http;
 using System.Diagnostics;
 using System.Drawing;
+using System.Security.Cryptography;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using Cheetah_VPN_Windows.Controller;
@@ -32,7 +34,7 @@ namespace Cheetah_VPN_Windows
             if (status.Contains(";"))
             {
                 code = status.Split(';')[0].Split(':')[1]; // 解析 code
-                msg = status.Split(';')[1].Split(':')[1];  // 解析 msg
+                msg = status.Split(';')[1].Split(new[] { ':' }, 2)[1];  // 解析 msg
             }
 
             if (this.InvokeRequired)
@@ -115,7 +117,15 @@ namespace Cheetah_VPN_Windows
             if (Properties.Settings.Default.username != string.Empty)
             {
                 txtbUserName.Text = Properties.Settings.Default.username;
-                txtbPassword.Text = Properties.Settings.Default.password;
+                try
+                {
+                    txtbPassword.Text = Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(Properties.Settings.Default.password), null, DataProtectionScope.CurrentUser));
+                }
+                catch (Exception)
+                {
+                    // A password that an earlier version saved as plain text; the next sign-in saves it encrypted.
+                    txtbPassword.Text = Properties.Settings.Default.password;
+                }
                 txtbUserName.ForeColor = Color.Black;
                 txtbPassword.ForeColor = Color.Black;
                 txtbPassword.PasswordChar = '*';
@@ -137,6 +147,7 @@ namespace Cheetah_VPN_Windows
             Rectangle RoundRect = new Rectangle(0, 0, skinPanelBack_Width, skinPanelBack_Height);
             Brush gdibr = new System.Drawing.Drawing2D.LinearGradientBrush(RoundRect, Color.FromArgb(255, 95, 238, 254), Color.FromArgb(255, 65, 129, 255), 65f);//画刷
             graphics.FillRectangle(gdibr, RoundRect);
+            gdibr.Dispose();
         }
 
         private void txtbUserName_Enter(object sender, EventArgs e)
@@ -192,7 +203,8 @@ namespace Cheetah_VPN_Windows
             if (checkBox_remberPass.Checked)
             {
                 Properties.Settings.Default.username = username;
-                Properties.Settings.Default.password = password;
+                // Encrypted for this Windows user, so the settings file does not hold the password as plain text.
+                Properties.Settings.Default.password = Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(password), null, DataProtectionScope.CurrentUser));
                 Properties.Settings.Default.Save();
             }
             else
@@ -255,8 +267,13 @@ namespace Cheetah_VPN_Windows
                 var code = "901";
                 var msg = Program.resManger.GetString("error_get_api_domain");
                 string status = "code:" + code + ";msg:" + msg;
+                this.toolStripStatusLabel1.Text = code + msg;
                 return;
 
+            }
+            finally
+            {
+                client.Dispose();
             }
 
             linkLabel_register.Links[linkLabel_register.Links.IndexOf(e.Link)].Visited = true;

@@ -54,7 +54,7 @@ namespace Cheetah_VPN_Windows
         private void UpdataUIStatus(string status)
         {
             string code = status.Split(';')[0].Split(':')[1];
-            string msg = status.Split(';')[1].Split(':')[1];
+            string msg = status.Split(';')[1].Split(new[] { ':' }, 2)[1];
             if (IsDisposed)
                 return;
             BeginInvoke(new Action(() =>

@@ -136,6 +136,14 @@ namespace Cheetah_VPN_Windows.Tests
             Assert.Equal(new[] { "Japan", "United States" }, Get<ComboBox>(main, "combCountryList").Items.Cast<string>());
             Assert.Contains("demo: login 1014", File.ReadAllText(server.UploadedLogFile));
             Close(main);
+
+            // Remember password is checked: the settings hold the password encrypted, and the next
+            // sign-in window fills it in again.
+            Assert.DoesNotContain("demo1234", Properties.Settings.Default.password);
+            frmLogin again = new frmLogin();
+            again.Show();
+            Assert.Equal("demo1234", Get<TextBox>(again, "txtbPassword").Text);
+            again.Dispose();
         }
 
         [Fact]
