@@ -262,7 +262,7 @@ namespace Cheetah_VPN_Windows
             // RtlGetVersion reports the real OS version whatever the application manifest
             // declares. The rule below clears upgrade_flag below 6.2: 5.1 gives false, 6.1 gives
             // false, 6.2 gives true and 10.0 gives true.
-            uint res = RtlGetVersion(out OsVersionInfo versionInformation);
+            RtlGetVersion(out OsVersionInfo versionInformation);
             Debug.Print(versionInformation.MajorVersion.ToString() + "."+ versionInformation.MinorVersion.ToString());
             uint majorVersion = versionInformation.MajorVersion;
             uint minorVersion = versionInformation.MinorVersion;
@@ -466,7 +466,6 @@ namespace Cheetah_VPN_Windows
                 }
                 for (int j = 0; j < jo["data"]["server_list"][countryIndex]["child"].ToArray().Length; j++)
                 {
-                    string ip = jo["data"]["server_list"][countryIndex]["child"][j]["ip"].ToString();
                     long pingtime = 60;
                     System.Diagnostics.Debug.WriteLine("ping time:" + pingtime.ToString());
                     string serverName = jo["data"]["server_list"][countryIndex]["child"][j]["name"].ToString();
@@ -495,8 +494,6 @@ namespace Cheetah_VPN_Windows
             {
                 combCountryList.Items.Clear();
                 jo = JObject.Parse(Program.jsonAllNodesList);
-                int length = 0;
-                length = jo["data"]["server_list"].ToArray().Length;
                 for (int i = 0; i < jo["data"]["server_list"].ToArray().Length; i++)
                 {
                     var countryName = jo["data"]["server_list"][i]["name"].ToString();
@@ -527,7 +524,6 @@ namespace Cheetah_VPN_Windows
                 countryIndex = combCountryList.SelectedIndex;
                 JObject jo = JObject.Parse(Program.jsonAllNodesList);
                 Debug.Print("jo:"+ jo.ToString());
-                int length = jo["data"]["server_list"].ToArray().Length;
                 int child_length = jo["data"]["server_list"][countryIndex]["child"].ToArray().Length;
                 Debug.Print("total:" + child_length.ToString());
                 for (int j = 0; j < child_length; j++)
@@ -562,7 +558,6 @@ namespace Cheetah_VPN_Windows
 
             serverIndex = listBox_ServerList.SelectedIndex;
             Debug.Print("serverIndex :"+serverIndex.ToString());
-            Debug.Print("serverIndex :" + serverIndex.ToString());
             // The index is -1 after the list is cleared on a country change. Returning here avoids
             // indexing child[-1].
             if (serverIndex == -1)
@@ -581,8 +576,6 @@ namespace Cheetah_VPN_Windows
         /// </summary>
         private void UpdataUIPingTime(string status)
         {
-            int thickness_ping = 25;
-
             string serverName = "";
             string pingtime = "";
             int comboindex = 0;
@@ -624,8 +617,7 @@ namespace Cheetah_VPN_Windows
                         string item_text = FormatFixWidth(text2_1, pingtime, 200, listBox_ServerList.Font, '-');
                         listBox_ServerList.Items[comboindex].Text = item_text;
                         listBox_ServerList.Refresh();
-                        var aa = listBox_ServerList.Items[comboindex].Text;
-                        Debug.Print(aa + " 长度：" + aa.Length.ToString());
+                        Debug.Print(item_text + " 长度：" + item_text.Length.ToString());
                     }
                     else
                     {
@@ -856,7 +848,6 @@ namespace Cheetah_VPN_Windows
         {
             serverIndex = listBox_ServerList.SelectedIndex;
             Debug.Print("serverIndex :" + serverIndex.ToString());
-            Debug.Print("serverIndex :" + serverIndex.ToString());
             if (serverIndex == -1)
                 return;
             serverName = jo["data"]["server_list"][countryIndex]["child"][serverIndex]["name"].ToString();
@@ -927,7 +918,7 @@ namespace Cheetah_VPN_Windows
                 connected = true;
                 connectButton.Text = Program.resManger.GetString("text_disConnectButton");
 
-                pictureBox_logo.BackgroundImage = Cheetah_VPN_Windows.Properties.Resources.icon_brd; ;
+                pictureBox_logo.BackgroundImage = Cheetah_VPN_Windows.Properties.Resources.icon_brd;
                 pictureBox_logo.Refresh();
                 pictureBox_logo.Visible = true;
             }

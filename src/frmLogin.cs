@@ -257,7 +257,6 @@ namespace Cheetah_VPN_Windows
                 Debug.Print(res_apigateway);
 
                 JObject jo = (JObject)JsonConvert.DeserializeObject(res_apigateway);
-                string tencent_data = jo["data"].ToString();
 
                 targetUrl = jo["data"]["url"].ToString();
                 Debug.WriteLine("腾讯网关返回值 网站主页:" + targetUrl);
@@ -266,7 +265,6 @@ namespace Cheetah_VPN_Windows
             {
                 var code = "901";
                 var msg = Program.resManger.GetString("error_get_api_domain");
-                string status = "code:" + code + ";msg:" + msg;
                 this.toolStripStatusLabel1.Text = code + msg;
                 return;
 
