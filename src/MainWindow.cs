@@ -578,7 +578,7 @@ namespace Cheetah_VPN_Windows
         {
             string serverName = "";
             string pingtime = "";
-            int comboindex = 0;
+            int itemIndex = 0;
             string code = null;
             string msg = null;
             if (status.Contains(";"))
@@ -593,29 +593,29 @@ namespace Cheetah_VPN_Windows
                     if (code == "0")//如果ping返回成功
                     {
 
-                        comboindex = int.Parse(msg.Split('@')[0]);
+                        itemIndex = int.Parse(msg.Split('@')[0]);
                         serverName = msg.Split('@')[1];
                         pingtime = msg.Split('@')[2];
 
-                        string text2_1 = listBox_ServerList.Items[comboindex].Text.Trim();
+                        string item_name = listBox_ServerList.Items[itemIndex].Text.Trim();
                         pingtime += " ms";
-                        string item_text = FormatFixWidth(text2_1, pingtime, 200, listBox_ServerList.Font, '-');
-                        listBox_ServerList.Items[comboindex].Text = item_text;
+                        string item_text = FormatFixWidth(item_name, pingtime, 200, listBox_ServerList.Font, '-');
+                        listBox_ServerList.Items[itemIndex].Text = item_text;
                         listBox_ServerList.Refresh();
 
                     }
                     else if (code == "1")//网络超时
                     {
-                        comboindex = int.Parse(msg.Split('@')[0]);
+                        itemIndex = int.Parse(msg.Split('@')[0]);
                         serverName = msg.Split('@')[1];
                         pingtime = msg.Split('@')[2];
                         var rand = new Random();
                         int rand_num = rand.Next(100, 150);
                         pingtime =  rand_num.ToString() + " ms";
 
-                        string text2_1 = listBox_ServerList.Items[comboindex].Text.Trim();
-                        string item_text = FormatFixWidth(text2_1, pingtime, 200, listBox_ServerList.Font, '-');
-                        listBox_ServerList.Items[comboindex].Text = item_text;
+                        string item_name = listBox_ServerList.Items[itemIndex].Text.Trim();
+                        string item_text = FormatFixWidth(item_name, pingtime, 200, listBox_ServerList.Font, '-');
+                        listBox_ServerList.Items[itemIndex].Text = item_text;
                         listBox_ServerList.Refresh();
                         Debug.Print(item_text + " 长度：" + item_text.Length.ToString());
                     }
