@@ -31,8 +31,9 @@ namespace Cheetah_VPN_Windows.Tests
     }
 
     /// <summary>
-    /// Each job through the client's own windows and controllers, against the API stand-in. The
-    /// windows run on the test's thread, which pumps their messages while it waits.
+    /// Sign-in, server list, key, connect and settings through the client's own windows and
+    /// controllers, against the API stand-in. The windows run on the test's thread, which pumps
+    /// their messages while it waits.
     /// </summary>
     public class ClientTests : IClassFixture<ServerFixture>
     {
