@@ -294,9 +294,9 @@ namespace Cheetah_VPN_Windows
                 try
                 {
                     string log_entry = "login 1014: back from loginform, now on mainform, do controls initilization";
-                    // The entry is turned into UTF-8 bytes, then Base64, and is escaped as it goes into the
-                    // query string. Any upload failure is swallowed so it never stops the form
-                    // from loading.
+                    // The entry is turned into UTF-8 bytes, then Base64, and is escaped as it goes
+                    // into the query string. Any upload failure is swallowed so it never stops the
+                    // form from loading.
                     log_entry = Convert.ToBase64String(Encoding.UTF8.GetBytes(log_entry));
                     string url = Program.log_server + "upload_log/?username=" + Uri.EscapeDataString(Program.username) + "&log_entry=" + Uri.EscapeDataString(log_entry);
                     string response = Cheetah_VPN_Windows.Util.Http.HttpGet(url, Program.headerDict, 8);
